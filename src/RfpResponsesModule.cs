@@ -1,33 +1,22 @@
 using System;
+using System.Collections;
+using System.IO;
 using System.Data.Common;
 using Telerik.Sitefinity;
 using Telerik.Sitefinity.Abstractions;
 using Telerik.Sitefinity.Configuration;
-using Telerik.Sitefinity.Pages.Model;
 using Telerik.Sitefinity.Fluent.Pages;
 using Telerik.Sitefinity.Services;
 using Telerik.Sitefinity.Fluent;
-using Telerik.Sitefinity.Fluent.Lists;
-using Telerik.Sitefinity.Lifecycle;
-using Telerik.Sitefinity.Globalization;
 using Telerik.Sitefinity.Model;
-using Telerik.Sitefinity.Taxonomies.Model;
-using Telerik.Sitefinity.Pages.Web.UI;
-using Telerik.Sitefinity.GenericContent.Model;
 
 using System.Web;
 using System.Web.Compilation;
 using System.Linq;
-using Telerik.Sitefinity.Modules.Pages.Web.UI;
 using Telerik.Sitefinity.Modules.Pages.Configuration;
-using Telerik.Sitefinity.Fluent.Libraries;
-using Telerik.Sitefinity.Fluent.Libraries.DocumentLibraries;
 using Telerik.Sitefinity.Fluent.DynamicData;
-using Telerik.Sitefinity.DynamicData.Fluent;
-using Telerik.Sitefinity.DynamicData;
-using Telerik.Sitefinity.DynamicData.Model;
 using Telerik.Sitefinity.Libraries.Model;
-using Telerik.Sitefinity.Libraries.Configuration;
+using Telerik.Sitefinity.Modules.Libraries;
 
 namespace TorbeVex.Modules
 {
@@ -37,6 +26,7 @@ namespace TorbeVex.Modules
 
         private readonly Guid landingPageId = new Guid("13FA3CB0-6F00-4DFB-A534-28EA60252A16");
         private readonly Guid subPageId = new Guid("A52C36E1-3D29-4F39-BB8D-BB1F064E556A");
+        private readonly Guid libraryId = new Guid("5D0B7A4E-2C61-4F0E-9A3B-7E1C8D2F6A90");
 
         #region Properties
         public override Type[] Managers
@@ -79,6 +69,62 @@ namespace TorbeVex.Modules
         public override void Upgrade(SiteInitializer initializer, Version upgradeFrom)
         {
 
+        }
+
+        public override void Install(SiteInitializer initializer)
+        {
+            initializer.Installer
+                .CreateModuleGroupPage(this.LandingPageId, "RFP responses")
+                    .AddChildPage(this.SubPageId, "RFP responses overview")
+                        .AddControl(new PublicControls.RfpResponsesOverview())
+                    .Done()
+                .Done();
+
+            var manager = LibrariesManager.GetManager();
+            if (!manager.GetDocumentLibraries().Any(l => l.Id == this.libraryId))
+            {
+                manager.CreateDocumentLibrary(this.libraryId).Title = "RFP responses";
+                manager.SaveChanges();
+            }
+
+            this.RegisterToolboxControl();
+
+            var restart = false;
+            this.EnsureMetaFields(ref restart);
+            if (restart)
+                SystemManager.RestartApplication(false);
+        }
+
+        public void UploadRfpResponse(string name, string email, string organization, string comments, HttpPostedFile rfp)
+        {
+            if (rfp == null || rfp.ContentLength == 0)
+                throw new ArgumentException("Please choose the file of your RFP response.");
+
+            var manager = LibrariesManager.GetManager();
+            var document = manager.CreateDocument();
+            document.Parent = manager.GetDocumentLibraries().Single(l => l.Id == this.libraryId);
+            document.Title = Path.GetFileName(rfp.FileName);
+            document.SetValue("Name", name);
+            document.SetValue("Email", email);
+            document.SetValue("Organization", organization);
+            document.SetValue("Comments", comments);
+            manager.Upload(document, rfp.InputStream, Path.GetExtension(rfp.FileName));
+            manager.SaveChanges();
+        }
+
+        public IList GetRfpResponses()
+        {
+            return LibrariesManager.GetManager().GetDocuments()
+                .Where(d => d.Parent.Id == this.libraryId)
+                .Select(d => new
+                {
+                    File = d.Title,
+                    Name = d.GetValue<string>("Name"),
+                    Email = d.GetValue<string>("Email"),
+                    Organization = d.GetValue<string>("Organization"),
+                    Comments = d.GetValue<string>("Comments")
+                })
+                .ToList();
         }
 
         protected override ConfigSection GetModuleConfig()

@@ -2,9 +2,7 @@ using System;
 using System.Web;
 using System.Web.UI;
 using System.Web.UI.WebControls;
-using Telerik.Sitefinity.Security;
 using Telerik.Sitefinity.Web.UI;
-using Telerik.Sitefinity.Modules.Pages.Web.UI;
 
 namespace TorbeVex.Modules.PublicControls
 {
