@@ -1,4 +1,4 @@
-// Stand-in for the Sitefinity CMS, holding only what the module calls; its state lives in memory.
+// Stand-in for the Sitefinity CMS: only what the module calls, with its state in memory.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -49,7 +49,7 @@ namespace Telerik.Sitefinity.Abstractions
 
 namespace Telerik.Sitefinity.Fluent.Pages
 {
-    // Keeps each page by id with its name and the types of its controls.
+    // Keeps the pages by id.
     public class PageFacade
     {
         public static readonly Dictionary<Guid, PageFacade> Pages = new Dictionary<Guid, PageFacade>();
@@ -145,7 +145,7 @@ namespace Telerik.Sitefinity.Fluent
 
 namespace Telerik.Sitefinity.Fluent.DynamicData
 {
-    // Adds fields to a type; they exist once SaveChanges is called.
+    // Fields exist once saved.
     public class DynamicDataFacade
     {
         private static readonly HashSet<string> fields = new HashSet<string>();
@@ -192,7 +192,7 @@ namespace Telerik.Sitefinity.Model
         private static Dictionary<string, object> Fields(Document item, string fieldName)
         {
             if (!DynamicDataFacade.Has(item.GetType(), fieldName))
-                throw new InvalidOperationException(item.GetType().Name + " has no field " + fieldName);
+                throw new InvalidOperationException("No field " + fieldName);
             return item.Values;
         }
     }
@@ -218,7 +218,7 @@ namespace Telerik.Sitefinity.Libraries.Model
 
 namespace Telerik.Sitefinity.Modules.Libraries
 {
-    // What a manager creates is kept only on SaveChanges.
+    // What a manager creates is kept once saved.
     public class LibrariesManager
     {
         private static readonly List<object> saved = new List<object>();
@@ -231,9 +231,7 @@ namespace Telerik.Sitefinity.Modules.Libraries
 
         public void Upload(Document document, Stream content, string extension)
         {
-            var copy = new MemoryStream();
-            content.CopyTo(copy);
-            document.Content = copy.ToArray();
+            document.Content = new BinaryReader(content).ReadBytes((int)content.Length);
             document.Extension = extension;
         }
 
@@ -311,16 +309,7 @@ namespace Telerik.Sitefinity.Web.UI
 
     public class Message : Label
     {
-        public void ShowPositiveMessage(string message)
-        {
-            this.Text = message;
-            this.CssClass = "sfMsgPositive";
-        }
-
-        public void ShowNegativeMessage(string message)
-        {
-            this.Text = message;
-            this.CssClass = "sfMsgNegative";
-        }
+        public void ShowPositiveMessage(string message) => this.Text = message;
+        public void ShowNegativeMessage(string message) => this.Text = "Error: " + message;
     }
 }

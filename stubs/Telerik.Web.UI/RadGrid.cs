@@ -1,4 +1,4 @@
-// Stand-in for the Telerik grid: holds only what the RFP responses module calls.
+// Stand-in for the Telerik grid: only what the module calls.
 using System;
 using System.Web.UI.WebControls;
 
@@ -10,7 +10,7 @@ namespace Telerik.Web.UI
     {
     }
 
-    // Asks for its rows and binds them each time it renders.
+    // Asks for its rows each time it renders.
     public class RadGrid : GridView
     {
         public event GridNeedDataSourceEventHandler NeedDataSource;

@@ -70,11 +70,10 @@ namespace TorbeVex.Modules.Tests
             foreach (Match field in Regex.Matches(form, "name=\"(__\\w+)\" id=\"\\w+\" value=\"([^\"]*)\""))
                 content.Add(new StringContent(field.Groups[2].Value), field.Groups[1].Value);
             var prefix = Regex.Match(form, "name=\"(\\S*)Name\"").Groups[1].Value;
-            content.Add(new StringContent(name), prefix + "Name");
-            content.Add(new StringContent(name + "@example.org"), prefix + "Email");
-            content.Add(new StringContent(name + " Ltd"), prefix + "Organization");
-            content.Add(new StringContent(comments), prefix + "Comments");
-            content.Add(new StringContent("Submit"), prefix + "SubmitButton");
+            var fields = new[] { "Name", "Email", "Organization", "Comments", "SubmitButton" };
+            var values = new[] { name, name + "@example.org", name + " Ltd", comments, "Submit" };
+            for (var i = 0; i < fields.Length; i++)
+                content.Add(new StringContent(values[i]), prefix + fields[i]);
             if (file != null)
                 content.Add(new ByteArrayContent(new byte[] { 1 }), prefix + "Rfp", file);
             return this.client.PostAsync("Default.aspx", content).Result.Content.ReadAsStringAsync().Result;
