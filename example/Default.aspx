@@ -8,6 +8,7 @@
     }
 </script>
 <title>Submit an RFP response</title>
+<style>label{display:block}</style>
 <form id="form1" runat="server">
     <asp:ScriptManager runat="server" />
 </form>

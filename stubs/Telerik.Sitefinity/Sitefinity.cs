@@ -310,6 +310,6 @@ namespace Telerik.Sitefinity.Web.UI
     public class Message : Label
     {
         public void ShowPositiveMessage(string message) => this.Text = message;
-        public void ShowNegativeMessage(string message) => this.Text = "Error: " + message;
+        public void ShowNegativeMessage(string message) => this.Text = message;
     }
 }
