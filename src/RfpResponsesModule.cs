@@ -137,7 +137,7 @@ namespace TorbeVex.Modules
         private void RegisterToolboxControl()
         {
             // Creates a toolbox section with a single control
-            var controlType = typeof(TorbeVex.Modules.PublicControls.RfpResponseUpload).AssemblyQualifiedName;
+            var controlType = typeof(PublicControls.RfpResponseUpload).AssemblyQualifiedName;
 
             // Toolbox settings are persisted configuration, so changes only take effect once
             // SaveSection is called below.

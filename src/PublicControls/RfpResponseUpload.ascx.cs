@@ -14,7 +14,7 @@ namespace TorbeVex.Modules.PublicControls
     public class RfpResponseUpload : SimpleView
     {
         protected override string LayoutTemplateName { get { return layoutTemplateName; } }
-        protected override HtmlTextWriterTag TagKey { get { return System.Web.UI.HtmlTextWriterTag.Div; } }
+        protected override HtmlTextWriterTag TagKey { get { return HtmlTextWriterTag.Div; } }
 
         private string layoutTemplateName = @"TorbeVex.Modules.Resources.Views.RfpResponseUpload.ascx";
 
